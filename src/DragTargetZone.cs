@@ -1,0 +1,8 @@
+/*
+ * A zone a dragged card can be dropped on.
+ */
+using UnityEngine;
+
+public class DragTargetZone : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+/*
+ * Map countries by index, as CountryDefinition's neighbour lists name them; no job reads those
+ * lists, so no country is named here.
+ */
+public enum ECountry
+{
+}
