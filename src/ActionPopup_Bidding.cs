@@ -246,14 +246,14 @@ public class ActionPopup_Bidding : Popup_Base
             }
             else
             {
-                isLocalUSSR = (player1BidSide == (int)Side.USA);
+                isLocalUSSR = (player2BidSide == (int)Side.USA);
             }
         }
         else if (localPlayerInfo.displayName == player2Name)
         {
             if (player2Bid > player1Bid)
             {
-                isLocalUSSR = (player1BidSide == (int)Side.USSR);
+                isLocalUSSR = (player2BidSide == (int)Side.USSR);
             }
             else
             {

@@ -1,7 +1,7 @@
 /*
  * Base of every popup. The PopupManager hands each popup itself and calls ActivatePopup and
- * DismissPopup; the other virtual calls are the buttons and hooks a popup may override, and do
- * nothing here.
+ * DismissPopup, which show and hide the popup's object unless a popup overrides them; the other
+ * virtual calls are the buttons and hooks a popup may override, and do nothing here.
  */
 using UnityEngine;
 
@@ -11,10 +11,12 @@ public class Popup_Base : MonoBehaviour
 
     public virtual void ActivatePopup()
     {
+        gameObject.SetActive(true);
     }
 
     public virtual void DismissPopup()
     {
+        gameObject.SetActive(false);
     }
 
     public virtual void StartTimer()
