@@ -14,7 +14,8 @@ using UnityEngine;
 
 public static class Scene
 {
-    public const int k_ArraySize = 16;
+    // Enough entries for the longest fixed loop of the scripts (18 scoring flag slots).
+    public const int k_ArraySize = 18;
 
     // The popup class of each EPopups entry, NONE first.
     private static readonly Type[] s_PopupTypes = new Type[]

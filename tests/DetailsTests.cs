@@ -40,9 +40,9 @@ public class DetailsTests
     }
 
     [Theory]
-    [InlineData(15, 3, "USSR")]
-    [InlineData(2, 15, "USA")]
-    [InlineData(17, 40, "Both")]
+    [InlineData(Scene.k_ArraySize - 1, 3, "USSR")]
+    [InlineData(2, Scene.k_ArraySize - 1, "USA")]
+    [InlineData(Scene.k_ArraySize + 1, 40, "Both")]
     public void DefconDetails_OpsPastTheLastSpaceLandOnIt(int ussrOps, int usaOps, string marker)
     {
         using (TestScene scene = new TestScene())
@@ -50,11 +50,10 @@ public class DetailsTests
             Defcon(scene, 2, ussrOps, usaOps);
             DetailsPopup_Defcon popup = scene.Open<DetailsPopup_Defcon>(EPopups.DETAILS_DEFCON);
 
-            // the scene wires 16 spaces, so the last is 15
             foreach (string part in new[] { "USSR", "USA", "Both" })
             {
-                Assert.Equal(part == marker, scene.Shown(popup, "m_milOpsSpaces15." + part));
-                Assert.False(scene.Shown(popup, "m_milOpsSpaces14." + part));
+                Assert.Equal(part == marker, scene.Shown(popup, "m_milOpsSpaces" + (Scene.k_ArraySize - 1) + "." + part));
+                Assert.False(scene.Shown(popup, "m_milOpsSpaces" + (Scene.k_ArraySize - 2) + "." + part));
             }
         }
     }
