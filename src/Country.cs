@@ -8,7 +8,6 @@ using UnityEngine;
 public class Country : MonoBehaviour
 {
     public GameObject m_adjacentGlow;
-    public int m_CountryIndex;
     public int m_InfluenceUSSR;
     public int m_InfluenceUSA;
     public int m_Stability;
@@ -127,7 +126,6 @@ public class Country : MonoBehaviour
         }
         GameObject countryObject = new GameObject(definition.PrefabName);
         Country country = countryObject.AddComponent<Country>();
-        country.m_CountryIndex = countryDefIndex;
         country.m_Stability = definition.Stability;
         return countryObject;
     }

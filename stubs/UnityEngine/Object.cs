@@ -25,11 +25,6 @@ namespace UnityEngine
                     DestroyImmediate(child.gameObject);
                 }
             }
-            Component component = obj as Component;
-            if (component != null && component.gameObject != null)
-            {
-                component.gameObject.m_Components.Remove(component);
-            }
         }
     }
 
@@ -105,7 +100,6 @@ namespace UnityEngine
         private Component Attach(Component component)
         {
             component.gameObject = this;
-            component.name = name;
             m_Components.Add(component);
             return component;
         }
