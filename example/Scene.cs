@@ -5,7 +5,7 @@
  * "PopupManager" holding one object per popup. Every field a scene sets (public or
  * [SerializeField]) is wired as the editor would: objects and components become named child
  * objects (objects as UI images), arrays get k_ArraySize entries, sprites are blank and named, colours differ by name,
- * and the scene's managers are shared. The popups start closed.
+ * and the scene's managers are shared. The popups start closed, each through its own DismissPopup.
  */
 using System;
 using System.Collections.Generic;
@@ -71,6 +71,12 @@ public static class Scene
             manager.m_Popups[i].gameObject.SetActive(false);
         }
         EngineHost.Step(0.0f);
+        // Closed as each popup closes itself, once the first frame has set up the turn track.
+        for (int i = 1; i < manager.m_Popups.Length; i++)
+        {
+            manager.m_Popups[i].DismissPopup();
+            manager.m_Popups[i].gameObject.SetActive(false);
+        }
         return manager;
     }
 

@@ -1,5 +1,6 @@
 /*
- * A locator that knows whether the local player may see the cards placed at it.
+ * A locator that knows whether the local player may see the cards placed at it, and turns them
+ * face up or face down to match.
  */
 public class TwilightAnimationLocator : AnimationLocator
 {
@@ -8,5 +9,9 @@ public class TwilightAnimationLocator : AnimationLocator
     public void SetVisibleToLocalPlayer(bool bVisible)
     {
         m_bVisibleToLocalPlayer = bVisible;
+        foreach (TwilightCard card in GetComponentsInChildren<TwilightCard>())
+        {
+            card.MakeFacedown(!bVisible);
+        }
     }
 }

@@ -32,7 +32,6 @@ public class AnnounceTests
         dynamic popup = scene.Popup<Popup_Base>(kind);
         popup.SetDisplayAutomatic(bAutomatic);
         popup.m_PauseTime = 2.0f;
-        ((GameObject)popup.m_animatorButton).SetActive(false);
         return popup;
     }
 
@@ -60,6 +59,18 @@ public class AnnounceTests
             opened.EndAnnounce();
             Assert.False(opened.gameObject.activeSelf);
             Assert.False(((GameObject)popup.m_announceBase).activeSelf);
+
+            // A timer cut short by a double click stops with the popup; the next one runs in full.
+            scene.Open<Popup_Base>(kind).StartTimer();
+            scene.Step(0.5f);
+            popup.OnDoubleClick(new PointerEventData { clickCount = 2 });
+            scene.Step(0.1f);
+            opened.EndAnnounce();
+            scene.Open<Popup_Base>(kind).StartTimer();
+            scene.Step(1.9f);
+            Assert.True(InState(animator, "FadeIn"));
+            scene.Step(0.1f);
+            Assert.True(InState(animator, "FadeOut"));
         }
     }
 

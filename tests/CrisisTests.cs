@@ -9,9 +9,9 @@ public class CrisisTests
         return scene.Game.GetComponent<TwilightCardManager>().GetCardFromInstanceID(instanceID, true);
     }
 
-    static void Put(int crisis, int usa, int revealed)
+    static void Put(int crisis, int ussr, int usa, int revealed)
     {
-        TwilightLib.Put(new GameData.CrisisCardResolutionState { crisis_card_instance_id = crisis, statecraft_card_usa = usa, statecraft_cards_revealed = revealed });
+        TwilightLib.Put(new GameData.CrisisCardResolutionState { crisis_card_instance_id = crisis, statecraft_card_ussr = ussr, statecraft_card_usa = usa, statecraft_cards_revealed = revealed });
     }
 
     static TwilightAnimationLocator At(string field)
@@ -35,15 +35,22 @@ public class CrisisTests
         using (TestScene scene = new TestScene())
         {
             GameObject crisis = Deal(scene, 243);
+            GameObject ussrCard = Deal(scene, 247);
             GameObject usaCard = Deal(scene, 248);
-            Put(243, 248, 0);
+            Put(243, 247, 248, 0);
             ActionPopup_Crisis popup = scene.Open<ActionPopup_Crisis>(EPopups.CRISIS);
             Assert.False(scene.Shown(popup, "m_ResultDisplay"));
+            Assert.False(popup.BlockGameUpdate());
             popup.RebuildPopup();
             Assert.True(crisis.activeSelf);
             Assert.Same(At("m_CrisisCardLocator").transform, crisis.transform.parent);
             Assert.Same(At("m_StatecraftLocatorUS").transform, usaCard.transform.parent);
             Assert.False(At("m_StatecraftLocatorUS").m_bVisibleToLocalPlayer);
+            Assert.False(ussrCard.GetComponent<TwilightCard>().m_bFacedown);
+            Assert.True(usaCard.GetComponent<TwilightCard>().m_bFacedown);
+            Put(243, 247, 248, 1);
+            popup.RebuildPopup();
+            Assert.False(usaCard.GetComponent<TwilightCard>().m_bFacedown);
 
             popup.DisplayModifierUSSR(true, 2);
             popup.DisplayModifierUS(false, -1);
@@ -97,15 +104,15 @@ public class CrisisTests
         {
             GameObject first = Deal(scene, 243);
             GameObject second = Deal(scene, 244);
-            Put(243, 0, 0);
+            Put(243, 0, 0, 0);
             ActionPopup_Crisis popup = scene.Open<ActionPopup_Crisis>(EPopups.CRISIS);
             popup.RebuildPopup();
-            Put(244, 0, 1);
+            Put(244, 0, 0, 1);
             popup.RebuildPopup();
             Assert.False(first.activeSelf);
             Assert.Same(At("m_CrisisCardLocator").transform, second.transform.parent);
             Assert.True(At("m_StatecraftLocatorUS").m_bVisibleToLocalPlayer);
-            Put(0, 0, 1);
+            Put(0, 0, 0, 1);
             popup.RebuildPopup();
             Assert.False(second.activeSelf);
         }

@@ -27,6 +27,7 @@ public class DefconChoiceTests
             TwilightCard card = scene.Part(popup, "m_cardLocator/Card_140").GetComponent<TwilightCard>();
             Assert.False(card.m_bFacedown);
             Assert.Equal(popup.m_colorActive, popup.m_defconButtons[2].Base.color);
+            Assert.False(popup.m_defconButtons[2].Selected.activeSelf);
 
             popup.DefconButtonPressed(2);
             Assert.True(popup.m_defconButtons[2].Selected.activeSelf);

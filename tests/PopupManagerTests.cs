@@ -36,7 +36,7 @@ public class PopupManagerTests
             Assert.True(yesNo.m_buttonSpacer.activeSelf);
             Assert.False(scene.Popups.HideActivePopup(yesNo));
             gameOver.SetHideValue(false);
-            Assert.True(gameOver.m_showButton.activeSelf);
+            Assert.False(gameOver.m_showButton.activeSelf);
 
             yesNo.SetHideValue(false);
             Assert.False(yesNo.GetIsHidden());

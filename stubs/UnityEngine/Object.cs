@@ -52,9 +52,32 @@ namespace UnityEngine
             get { return m_bActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
+        /// <summary>
+        /// Switching an object off stops the coroutines of the behaviours on it and its children.
+        /// </summary>
         public void SetActive(bool value)
         {
             m_bActiveSelf = value;
+            if (!value)
+            {
+                StopCoroutines();
+            }
+        }
+
+        private void StopCoroutines()
+        {
+            foreach (Component component in m_Components)
+            {
+                MonoBehaviour script = component as MonoBehaviour;
+                if (script != null)
+                {
+                    script.m_Routines.Clear();
+                }
+            }
+            foreach (Transform child in transform.m_Children)
+            {
+                child.gameObject.StopCoroutines();
+            }
         }
 
         /// <summary>
@@ -114,6 +137,34 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component
         {
             return gameObject.GetComponent<T>();
+        }
+
+        /// <summary>
+        /// The T components on this object and, depth first, on its active children.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>() where T : Component
+        {
+            List<T> found = new List<T>();
+            Collect(gameObject, found);
+            return found.ToArray();
+        }
+
+        private static void Collect<T>(GameObject gameObject, List<T> found) where T : Component
+        {
+            foreach (Component component in gameObject.m_Components)
+            {
+                if (component is T)
+                {
+                    found.Add((T)component);
+                }
+            }
+            foreach (Transform child in gameObject.transform.m_Children)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    Collect(child.gameObject, found);
+                }
+            }
         }
     }
 
