@@ -60,23 +60,11 @@ namespace UnityEngine
             m_bActiveSelf = value;
             if (!value)
             {
-                StopCoroutines();
-            }
-        }
-
-        private void StopCoroutines()
-        {
-            foreach (Component component in m_Components)
-            {
-                MonoBehaviour script = component as MonoBehaviour;
-                if (script != null)
+                // Children already off had theirs stopped when they were switched off.
+                foreach (MonoBehaviour script in transform.GetComponentsInChildren<MonoBehaviour>())
                 {
                     script.m_Routines.Clear();
                 }
-            }
-            foreach (Transform child in transform.m_Children)
-            {
-                child.gameObject.StopCoroutines();
             }
         }
 
