@@ -489,6 +489,7 @@ public class ActionPopup_Coup : Popup_Base
 			m_titleText.text = "M I L I T A R Y  C O U P  I N  " + title;
 
 			TwilightCardManager cardManager = GameObject.Find("/TwilightStruggle").GetComponent<TwilightCardManager>();
+			ReturnCard();
 			m_playedCard = cardManager.CreateTemporaryCard(result.coup_source_card_id);
 			TwilightCard mPlayedCard = m_playedCard.GetComponent<TwilightCard>();
 			mPlayedCard.MakeFacedown(false);

@@ -516,7 +516,7 @@ public class ActionPopup_Scoring : Popup_Base
         m_USA_NonBattlegroundText.text = dataStruct.control_nonbattleground_count_usa.ToString();
         m_USA_AdjacentText.text = dataStruct.control_adjacent_to_enemy_count_usa.ToString();
         m_USA_RegionText.text = GetRegionString( regionIndex, dataStruct.player_score_state_usa ); 
-        m_USA_FinalText.text = dataStruct.region_victory_points_usa.ToString();
+        m_USA_FinalText.text = regionIndex == (int)ERegions.ER_EUROPE && dataStruct.player_score_state_usa == (int)ERegionInfluenceState.ERIT_CONTROLLED ? "WIN" : dataStruct.region_victory_points_usa.ToString();
         
         m_USA_EuropeWin.SetActive(regionIndex == (int)ERegions.ER_EUROPE && dataStruct.player_score_state_usa == (int)ERegionInfluenceState.ERIT_CONTROLLED);
         // Hidden in South America, and hidden whenever the Europe win marker is active. That
@@ -578,7 +578,7 @@ public class ActionPopup_Scoring : Popup_Base
         m_USSR_NonBattlegroundText.text = dataStruct.control_nonbattleground_count_ussr.ToString();
         m_USSR_AdjacentText.text = dataStruct.control_adjacent_to_enemy_count_ussr.ToString();
         m_USSR_RegionText.text = GetRegionString( regionIndex, dataStruct.player_score_state_ussr );
-        // When the USSR controls Europe, the final text reads WIN instead of a point total.
+        // When a side controls Europe, its final text reads WIN instead of a point total.
         m_USSR_FinalText.text = regionIndex == (int)ERegions.ER_EUROPE && dataStruct.player_score_state_ussr == (int)ERegionInfluenceState.ERIT_CONTROLLED ? "WIN" : dataStruct.region_victory_points_ussr.ToString();
 
         m_USSR_EuropeWin.SetActive(regionIndex == (int)ERegions.ER_EUROPE && dataStruct.player_score_state_ussr == (int)ERegionInfluenceState.ERIT_CONTROLLED);

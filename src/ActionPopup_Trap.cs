@@ -295,6 +295,7 @@ public class ActionPopup_Trap : Popup_Base
             //Card Roll
 
             TwilightCardManager card_mgr = ts.gameObject.GetComponent<TwilightCardManager>();
+            ReturnCard(false);
             m_playedCard = card_mgr.CreateTemporaryCard(trap.trap_source_id);
             TwilightCard card_obj = m_playedCard.GetComponent<TwilightCard>();
             card_obj.MakeFacedown(false);

@@ -288,6 +288,7 @@ public class ActionPopup_War : Popup_Base
 
 
         TwilightCardManager card_mgr = ts.gameObject.GetComponent<TwilightCardManager>();
+        ReturnCard();
         m_playedCard = card_mgr.CreateTemporaryCard(warCountryData.war_source_card_id);
         TwilightCard card_obj = m_playedCard.GetComponent<TwilightCard>();
         card_obj.MakeFacedown(false);
@@ -527,7 +528,7 @@ public class ActionPopup_War : Popup_Base
             target_num -= combinedRollModifier;
 
             int diceIndex = 1;
-            for (; diceIndex < target_num; ++diceIndex)
+            for (; diceIndex < target_num && diceIndex <= m_FailureDiceLocators.Length; ++diceIndex)
             {
                 if (m_FailureDiceLocators[diceIndex-1] != null)
                 {
@@ -557,7 +558,7 @@ public class ActionPopup_War : Popup_Base
 
 
             diceIndex = 1;
-            for (; diceIndex < target_num; ++diceIndex)
+            for (; diceIndex < target_num && diceIndex <= m_SuccessDiceLocators.Length; ++diceIndex)
             {
                 if (m_SuccessDiceLocators[diceIndex-1] != null)
                 {

@@ -64,7 +64,7 @@ public class Country_SuperpowerHighlight : MonoBehaviour {
 		{
 			foreach(Country adjCountry in m_adjacentCountries)
 			{
-				adjCountry.m_adjacentGlow.SetActive(false);
+				adjCountry.m_adjacentGlow.SetActive(true);
 			}
 		}
 	}

@@ -61,6 +61,9 @@ public class CoupTests
             Show(scene, State(USA, 4), 4);
             Assert.Equal("SUCCESS!", scene.Text(popup, "m_DisplayResultMessageText"));
             Assert.Equal(2, After("m_DisplayResultCountryLocator").m_InfluenceUSA);
+
+            popup.UpdateDisplay(USA, Iran, 4);
+            Assert.Single(popup.m_cardLocator.GetComponentsInChildren<TwilightCard>());
         }
     }
 

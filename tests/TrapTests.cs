@@ -37,6 +37,7 @@ public class TrapTests
             UnityEngine.UI.Image die = popup.m_centerDie.GetComponent<UnityEngine.UI.Image>();
             Assert.Equal(("m_dieSprites3", popup.m_colorRed), (die.sprite.name, die.color));
             Assert.False(scene.Part(popup, "m_discardCardLocator/Card_105").GetComponent<TwilightCard>().m_bFacedown);
+            Assert.Single(popup.m_cardLocator.GetComponentsInChildren<TwilightCard>());
             Assert.True(popup.m_rightSideResult.activeSelf && scene.Shown(popup, "m_ActionButton_Check"));
             Assert.False(popup.m_skipButton.activeSelf || popup.m_skipDisplay.activeSelf);
 

@@ -92,6 +92,21 @@ public class WarTests
         }
     }
 
+    [Fact]
+    public void WarPreview_TargetPastTheLastFailureDieShowsThemAll()
+    {
+        using (TestScene scene = new TestScene(EPlayer.US))
+        {
+            ActionPopup_War popup = scene.Popup<ActionPopup_War>(EPopups.WAR);
+            popup.m_FailureDiceLocators = popup.m_FailureDiceLocators.Take(6).ToArray();
+            popup.m_SuccessDiceLocators = popup.m_SuccessDiceLocators.Take(6).ToArray();
+            Show(scene, TestScene.USA, 0, -6);
+
+            // target 4 with -4 is 8, past the six faces
+            Assert.Equal(("111111", "000000", "100%"), (Dice(popup.m_FailureDiceLocators), Dice(popup.m_SuccessDiceLocators), popup.m_FailureChanceText.text));
+        }
+    }
+
     [Theory]
     [InlineData(false, 0)]
     [InlineData(true, 1)]
