@@ -440,7 +440,7 @@ public class ActionPopup_Coup : Popup_Base
 
 		bool bDefconWarning = false;
 
-		TwilightStruggle p = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
+		TwilightStruggle twilightStruggle = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
 
 		byte[] rawdata = new byte[k_maxDataSize];
 		// Pinned so the native call can write into the buffer at a fixed address; the handle must
@@ -455,15 +455,15 @@ public class ActionPopup_Coup : Popup_Base
 			TwilightLib.GetGamePlayerCoupCountryState(currentPlayerID, countryDefIndex, data, k_maxDataSize);
 			GameData.PlayerCoupCountryState result = (GameData.PlayerCoupCountryState)Marshal.PtrToStructure(data, typeof(GameData.PlayerCoupCountryState));
 
-			bool usa = (p.m_GameWorld.GetSuperpowerFromPlayerID(result.coup_player_index) == EPlayer.US);
+			bool usa = (twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID(result.coup_player_index) == EPlayer.US);
 
 			// Plays on the first open (roll 0), or when the coup belongs to the other superpower
 			// than the local player.
-			if (rollResult == 0 || p.m_GameWorld.GetSuperpowerFromPlayerID( result.coup_player_index ) != GameWorld.m_LocalPlayerSuperpower )
+			if (rollResult == 0 || twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID( result.coup_player_index ) != GameWorld.m_LocalPlayerSuperpower )
 			{
 				// We only want the initial animation when it's first opened or on the US player's
 				// side when opened by the USSR player after rolling.
-				p.m_musicHandler.PlaySoundEffect(SoundEffects.Coup);
+				twilightStruggle.m_musicHandler.PlaySoundEffect(SoundEffects.Coup);
 			}
 
 			// Set colorization.
@@ -491,8 +491,8 @@ public class ActionPopup_Coup : Popup_Base
 			TwilightCardManager cardManager = GameObject.Find("/TwilightStruggle").GetComponent<TwilightCardManager>();
 			ReturnCard();
 			m_playedCard = cardManager.CreateTemporaryCard(result.coup_source_card_id);
-			TwilightCard mPlayedCard = m_playedCard.GetComponent<TwilightCard>();
-			mPlayedCard.MakeFacedown(false);
+			TwilightCard playedCard = m_playedCard.GetComponent<TwilightCard>();
+			playedCard.MakeFacedown(false);
 			if (m_cardLocator != null)
 			{
 				m_cardLocator.PlaceAnimateObject(m_playedCard.GetComponent<AnimateObject>());
@@ -510,7 +510,7 @@ public class ActionPopup_Coup : Popup_Base
 			int temporaryAdjust = result.coup_die_roll_adjust + result.coup_operations_bonus;
 
 			//now display cards, if any, that are affecting OPS.
-			int i1 = 0;
+			int adjustIndex = 0;
 			if (result.coup_operations_adjust_count > 0)
 			{
 				if (m_affectingCards == null)
@@ -519,46 +519,46 @@ public class ActionPopup_Coup : Popup_Base
 					// slots but keeps the array.
 					m_affectingCards = new GameObject[m_affectingCardLocators.Length];
 				}
-				for (; i1 < result.coup_operations_adjust_count; ++i1)
+				for (; adjustIndex < result.coup_operations_adjust_count; ++adjustIndex)
 				{
 					// Each entry packs the card id in the low 16 bits and the owning player in the
 					// high 16. For example, 0x00020067 gives card 103 and player 2. Ids below 100
 					// show no card and hide their locator.
-					int cardId   = result.coup_operations_adjust_id[i1] & 0xFFFF;
-					int cardPlayer = (result.coup_operations_adjust_id[i1] >> 16) & 0xFFFF;
+					int cardId   = result.coup_operations_adjust_id[adjustIndex] & 0xFFFF;
+					int cardPlayer = (result.coup_operations_adjust_id[adjustIndex] >> 16) & 0xFFFF;
 					if (cardId >= 100)
 					{
 						// A card left in this slot from an earlier call is destroyed before being
 						// replaced.
-						if (m_affectingCards[i1] != null)
+						if (m_affectingCards[adjustIndex] != null)
 						{
-							DestroyImmediate(m_affectingCards[i1]);
+							DestroyImmediate(m_affectingCards[adjustIndex]);
 						}
 						GameObject card = cardManager.CreateTemporaryCard(cardId);
 						if (card != null && cardPlayer != 0)
 						{
-							TwilightCard scardc = card.GetComponent<TwilightCard>();
-							if (scardc != null)
+							TwilightCard twilightCard = card.GetComponent<TwilightCard>();
+							if (twilightCard != null)
 							{
-								EPlayer player = p.m_GameWorld.GetSuperpowerFromPlayerID(cardPlayer);
-								cardManager.SetCardIconBackground(scardc, player);
+								EPlayer player = twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID(cardPlayer);
+								cardManager.SetCardIconBackground(twilightCard, player);
 							}
 						}
-						m_affectingCardLocators[i1].PlaceAnimateObject(card.GetComponent<AnimateObject>());
+						m_affectingCardLocators[adjustIndex].PlaceAnimateObject(card.GetComponent<AnimateObject>());
 						card.SetActive(true);
-						m_affectingCardLocators[i1].gameObject.SetActive(true);
-						m_affectingCards[i1] = card;
+						m_affectingCardLocators[adjustIndex].gameObject.SetActive(true);
+						m_affectingCards[adjustIndex] = card;
 					}
 					else
 					{
-						m_affectingCardLocators[i1].gameObject.SetActive(false);
+						m_affectingCardLocators[adjustIndex].gameObject.SetActive(false);
 					}
 				}
 			}
 			// Continues from where the adjust loop stopped and hides every locator left unused.
-			for (; i1 < m_affectingCardLocators.Length; ++i1)
+			for (; adjustIndex < m_affectingCardLocators.Length; ++adjustIndex)
 			{
-				m_affectingCardLocators[i1].gameObject.SetActive(false);
+				m_affectingCardLocators[adjustIndex].gameObject.SetActive(false);
 			}
 			
 			// Setup consolidated displays.
@@ -656,7 +656,7 @@ public class ActionPopup_Coup : Popup_Base
 				string messageFinal = successFinal ? "SUCCESS!" : "FAILURE...";
 
 				UpdateRerollDie(result.coup_die_reroll, result.coup_die_result, usa, messageReroll, messageFinal);
-				p.m_musicHandler.PlaySoundEffect(successFinal ? SoundEffects.COUP_SUCCESS : SoundEffects.COUP_FAIL);
+				twilightStruggle.m_musicHandler.PlaySoundEffect(successFinal ? SoundEffects.COUP_SUCCESS : SoundEffects.COUP_FAIL);
 			}
 			else if (rollResult != 0)
 			{
@@ -720,7 +720,7 @@ public class ActionPopup_Coup : Popup_Base
 				bool success = result.coup_operations_points + result.coup_operations_bonus + result.coup_die_roll_adjust + result.coup_die_result - result.coup_stability_target > 0;
 				string message = success ? "SUCCESS!" : "FAILURE...";
 				UpdateResultDie(result.coup_die_result, usa, message);
-				p.m_musicHandler.PlaySoundEffect(success ? SoundEffects.COUP_SUCCESS : SoundEffects.COUP_FAIL );
+				twilightStruggle.m_musicHandler.PlaySoundEffect(success ? SoundEffects.COUP_SUCCESS : SoundEffects.COUP_FAIL );
 			}
 			else
 			{
@@ -819,7 +819,7 @@ public class ActionPopup_Coup : Popup_Base
 				defconText = "DEFCON Status\nwill degrade to " + defconAfter.ToString() + "!";
 				if (defconAfter <= 1)
 				{
-					defconText += "\n" + ((p.m_GameWorld.GetSuperpowerFromPlayerID(result.coup_phasing_player) == EPlayer.US) ? "US" : "USSR") + " will Lose the Game!\n";
+					defconText += "\n" + ((twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID(result.coup_phasing_player) == EPlayer.US) ? "US" : "USSR") + " will Lose the Game!\n";
 					bDefconWarning = true;
 				}
 				defconColor = new Color32(248, 0, 34, 255);
@@ -860,12 +860,12 @@ public class ActionPopup_Coup : Popup_Base
 		}
 		if (m_affectingCards != null)
 		{
-			for (int i2 = 0; i2 < m_affectingCards.Length; ++i2)
+			for (int i = 0; i < m_affectingCards.Length; ++i)
 			{
-				if (m_affectingCards[i2] != null)
+				if (m_affectingCards[i] != null)
 				{
-					DestroyImmediate(m_affectingCards[i2]);
-					m_affectingCards[i2] = null;
+					DestroyImmediate(m_affectingCards[i]);
+					m_affectingCards[i] = null;
 				}
 			}
 		}

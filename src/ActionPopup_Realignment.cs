@@ -358,7 +358,7 @@ public class ActionPopup_Realignment : Popup_Base
 
 		// show the adjacent flags
 
-		string name2;
+		string adjacentName;
 		TempCountryManager tcm = GameObject.Find("/TempCountryManager").GetComponent<TempCountryManager>();
 		// six adjacency slots per side. A 0 entry is an empty slot and hides that flag, so both
 		// flag arrays need at least six entries.
@@ -371,9 +371,9 @@ public class ActionPopup_Realignment : Popup_Base
 			else // adjacent control
 			{
 				(m_USAflags[i].flagImage).gameObject.SetActive(true);
-				name2 = Country.GetCountryDisplayName(state.realign_adjacent_control_usa[i]);
-				m_USAflags[i].flagImage.sprite = tcm.GetFlag(name2);
-				m_USAflags[i].tooltip.m_tooltipText = name2;
+				adjacentName = Country.GetCountryDisplayName(state.realign_adjacent_control_usa[i]);
+				m_USAflags[i].flagImage.sprite = tcm.GetFlag(adjacentName);
+				m_USAflags[i].tooltip.m_tooltipText = adjacentName;
 			}
 
 			if (state.realign_adjacent_control_ussr[i] == 0) // no adjacent control
@@ -383,9 +383,9 @@ public class ActionPopup_Realignment : Popup_Base
 			else // adjacent control
 			{
 				(m_USSRflags[i].flagImage).gameObject.SetActive(true);
-				name2 = Country.GetCountryDisplayName(state.realign_adjacent_control_ussr[i]);
-				m_USSRflags[i].flagImage.sprite = tcm.GetFlag(name2);
-				m_USSRflags[i].tooltip.m_tooltipText = name2;
+				adjacentName = Country.GetCountryDisplayName(state.realign_adjacent_control_ussr[i]);
+				m_USSRflags[i].flagImage.sprite = tcm.GetFlag(adjacentName);
+				m_USSRflags[i].tooltip.m_tooltipText = adjacentName;
 			}
 		}
 
@@ -397,7 +397,7 @@ public class ActionPopup_Realignment : Popup_Base
 		m_rightText.text = ((rightmod >= 0) ? "+" : "") + rightmod.ToString();
 
 		// modify the affecting cards
-		int iindex = 0;
+		int adjustIndex = 0;
 		if (state.realign_die_roll_adjust_count > 0)
 		{
 			if (m_affectingCards == null)
@@ -407,19 +407,19 @@ public class ActionPopup_Realignment : Popup_Base
 				m_affectingCards = new GameObject[m_affectingCardLocators.Length];
 			}
 
-			for (; iindex < state.realign_die_roll_adjust_count; ++iindex)
+			for (; adjustIndex < state.realign_die_roll_adjust_count; ++adjustIndex)
 			{
 				// low 16 bits hold the card number, high 16 bits the player id, e.g. 0x00020065
 				// gives card 101 and player 2.
-				int card_num = (state.realign_die_roll_adjust_id[iindex] & 0x0000FFFF);
-				int player_id = ((state.realign_die_roll_adjust_id[iindex] >> 16) & 0x0000FFFF);
+				int card_num = (state.realign_die_roll_adjust_id[adjustIndex] & 0x0000FFFF);
+				int player_id = ((state.realign_die_roll_adjust_id[adjustIndex] >> 16) & 0x0000FFFF);
 
 				// entries below 100 hide their locator instead of showing a card.
 				if (card_num >= 100) // valid card number?
 				{
-					if (m_affectingCards[iindex] != null)
+					if (m_affectingCards[adjustIndex] != null)
 					{
-						UnityEngine.Object.DestroyImmediate(m_affectingCards[iindex]);
+						UnityEngine.Object.DestroyImmediate(m_affectingCards[adjustIndex]);
 					}
 
 					GameObject card = cardManager.CreateTemporaryCard(card_num);
@@ -435,22 +435,22 @@ public class ActionPopup_Realignment : Popup_Base
 								cardManager.SetCardIconBackground(card_comp, player);
 							}
 						}
-						m_affectingCardLocators[iindex].PlaceAnimateObject(card.GetComponent<AnimateObject>(), true, false, false);
+						m_affectingCardLocators[adjustIndex].PlaceAnimateObject(card.GetComponent<AnimateObject>(), true, false, false);
 						card.SetActive(true);
-						m_affectingCardLocators[iindex].gameObject.SetActive(true);
+						m_affectingCardLocators[adjustIndex].gameObject.SetActive(true);
 					}
-					m_affectingCards[iindex] = card;
+					m_affectingCards[adjustIndex] = card;
 				}
 				else
 				{
-					m_affectingCardLocators[iindex].gameObject.SetActive(false);
+					m_affectingCardLocators[adjustIndex].gameObject.SetActive(false);
 				}
 			}
 		}
 		// remove any cards not being used
-		for (; iindex < m_affectingCardLocators.Length; ++iindex)
+		for (; adjustIndex < m_affectingCardLocators.Length; ++adjustIndex)
 		{
-			m_affectingCardLocators[iindex].gameObject.SetActive(false);
+			m_affectingCardLocators[adjustIndex].gameObject.SetActive(false);
 		}
 
 		if (state.realign_die_result_ussr != 0 && state.realign_die_result_usa != 0)

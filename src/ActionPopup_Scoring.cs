@@ -336,18 +336,18 @@ public class ActionPopup_Scoring : Popup_Base
                 // create temporary card 
 
                 TwilightCardManager cardManager = m_ts.gameObject.GetComponent<TwilightCardManager>();                
-                GameObject cm = cardManager.CreateTemporaryCard(100 + m_ScoringCardNumber);
-                m_ownedCard = cm.GetComponent<TwilightCard>();
+                GameObject card = cardManager.CreateTemporaryCard(100 + m_ScoringCardNumber);
+                m_ownedCard = card.GetComponent<TwilightCard>();
                 if (m_ownedCard != null)
                 {
                     m_ownedCard.MakeFacedown(false);
                 }
                 if (m_cardLocator != null)
                 {
-                    m_cardLocator.PlaceAnimateObject(cm.GetComponent<AnimateObject>(),true,false,false);
+                    m_cardLocator.PlaceAnimateObject(card.GetComponent<AnimateObject>(),true,false,false);
                 }                 
 
-                cm.SetActive(true);
+                card.SetActive(true);
             }
         }
 
@@ -383,18 +383,18 @@ public class ActionPopup_Scoring : Popup_Base
         TwilightCardManager cardManager = m_ts.gameObject.GetComponent<TwilightCardManager>();                
         // This must follow UpdateRegionData, because that call sets m_ScoringCardNumber. The card
         // uses the same +100 offset as m_SelectedScoringCardID.
-        GameObject cm = cardManager.CreateTemporaryCard(100 + m_ScoringCardNumber);
-        m_ownedCard = cm.GetComponent<TwilightCard>();
+        GameObject card = cardManager.CreateTemporaryCard(100 + m_ScoringCardNumber);
+        m_ownedCard = card.GetComponent<TwilightCard>();
         if (m_ownedCard != null)
         {
             m_ownedCard.MakeFacedown(false);
         }
         if (m_cardLocator != null)
         {
-            m_cardLocator.PlaceAnimateObject(cm.GetComponent<AnimateObject>(),true,false,false);
+            m_cardLocator.PlaceAnimateObject(card.GetComponent<AnimateObject>(),true,false,false);
         }                 
 
-        cm.SetActive(true);
+        card.SetActive(true);
 
     }
 
@@ -687,16 +687,16 @@ public class ActionPopup_Scoring : Popup_Base
 
             ts.m_GameWorld.PopResolveCard((ECard)cardDefinitionIndex);
 
-            AnimationLocator ResolvingCardsTray = ts.m_LocalPlayerHandTray;
+            AnimationLocator LocalPlayerHandTray = ts.m_LocalPlayerHandTray;
 
-            if (ResolvingCardsTray != null)
+            if (LocalPlayerHandTray != null)
             {
                 AnimateObject anim = m_animateCard.GetComponent<AnimateObject>();
                 if (anim != null)
                 {
                     AnimationManager am = anim.GetAnimationManager();
                     if (am != null)
-                        am.StartAnimationToLocator(anim, ResolvingCardsTray, 0, null, 0.0f);
+                        am.StartAnimationToLocator(anim, LocalPlayerHandTray, 0, null, 0.0f);
                 }
             }
             m_animateCard = null;            

@@ -159,13 +159,13 @@ public class ActionPopup_SpaceRace : Popup_Base
     {
         if( null != m_animateCard )
         {
-            int cardToDefCon = m_animateCard.GetComponent<TwilightCard>().DefinitionIndex;
-            TwilightStruggle securityClearance = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
+            int cardDefinitionIndex = m_animateCard.GetComponent<TwilightCard>().DefinitionIndex;
+            TwilightStruggle twilightStruggle = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
             // The card being resolved is popped before the card animates back to the local
             // player's hand.
-            securityClearance.m_GameWorld.PopResolveCard( (ECard)cardToDefCon );
+            twilightStruggle.m_GameWorld.PopResolveCard( (ECard)cardDefinitionIndex );
 
-            AnimationLocator returnToPlace = securityClearance.m_LocalPlayerHandTray;
+            AnimationLocator returnToPlace = twilightStruggle.m_LocalPlayerHandTray;
                 
             if ( null != returnToPlace)
             {
@@ -194,18 +194,18 @@ public class ActionPopup_SpaceRace : Popup_Base
     {
         if( m_ResultVictoryPoints != 0 )
         {
-            TwilightStruggle g = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
-            if( null != g )
+            TwilightStruggle twilightStruggle = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
+            if( null != twilightStruggle )
             {
                 if( m_bResultVPForUSA )
                 {
-                    g.StartAnimationVictoryPoints( m_ResultVictoryPoints, m_Result_VP_Display_USA );
+                    twilightStruggle.StartAnimationVictoryPoints( m_ResultVictoryPoints, m_Result_VP_Display_USA );
                 }
                 else
                 {
                     // The victory point amount is signed: positive for the USA and negated for the
                     // USSR. For example, 2 points earned by the USSR are passed as -2.
-                    g.StartAnimationVictoryPoints( -m_ResultVictoryPoints, m_Result_VP_Display_USSR );
+                    twilightStruggle.StartAnimationVictoryPoints( -m_ResultVictoryPoints, m_Result_VP_Display_USSR );
                 }
             }
             // Cleared after the animation starts, so a second Check cannot award the same points
@@ -223,9 +223,9 @@ public class ActionPopup_SpaceRace : Popup_Base
     {
         if( null != m_animateCard )
         {
-            TwilightStruggle securityClearance = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
+            TwilightStruggle twilightStruggle = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
             // On Roll the card goes to the resolving tray instead of back to the hand.
-            AnimationLocator returnToPlace = securityClearance.m_ResolvingCardsTray;
+            AnimationLocator returnToPlace = twilightStruggle.m_ResolvingCardsTray;
             if ( null != returnToPlace)
             {
                 // Animate the card's rise away from the viewer...
@@ -292,7 +292,7 @@ public class ActionPopup_SpaceRace : Popup_Base
         // Cleared first so that a view before a roll never carries points from an earlier result.
         m_ResultVictoryPoints = 0;
         m_bResultVPForUSA = false;
-        TwilightStruggle g = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
+        TwilightStruggle twilightStruggle = GameObject.Find( "/TwilightStruggle" ).GetComponent<TwilightStruggle>();
 
         // A non-zero roll means this is the result view, which shows only Check. Otherwise Cancel
         // and Roll are shown.
@@ -315,12 +315,12 @@ public class ActionPopup_SpaceRace : Popup_Base
         // superpower. The local player's own roll result gets only the die success or failure
         // sound below.
         if( ( 0 == rollResult )
-            || ( g.m_GameWorld.GetSuperpowerFromPlayerID( gps.space_race_player_index ) != GameWorld.m_LocalPlayerSuperpower ))
+            || ( twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID( gps.space_race_player_index ) != GameWorld.m_LocalPlayerSuperpower ))
         {
-            g.m_musicHandler.PlaySoundEffect( SoundEffects.SpaceRace);
+            twilightStruggle.m_musicHandler.PlaySoundEffect( SoundEffects.SpaceRace);
         }
 
-        bool isUSA = g.m_GameWorld.GetSuperpowerFromPlayerID( gps.space_race_player_index ) == EPlayer.US;
+        bool isUSA = twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID( gps.space_race_player_index ) == EPlayer.US;
 
         Colorize( isUSA );
         
@@ -335,21 +335,21 @@ public class ActionPopup_SpaceRace : Popup_Base
             if ( null != m_cardLocator )
             {
                 // play the card.
-                AnimateObject toAnimateAlpha = m_animateCard.GetComponent< AnimateObject >();
-                if ( null != toAnimateAlpha)
+                AnimateObject toAnimate = m_animateCard.GetComponent< AnimateObject >();
+                if ( null != toAnimate)
                 {
-                    AnimationManager animManager = toAnimateAlpha.GetAnimationManager();
+                    AnimationManager animManager = toAnimate.GetAnimationManager();
                     if ( null != animManager)
                     {
                         m_cardLocator.SetAnimationManager( animManager );
-                        animManager.StartAnimationToLocator( toAnimateAlpha, m_cardLocator, 0, null, 0.0f );
+                        animManager.StartAnimationToLocator( toAnimate, m_cardLocator, 0, null, 0.0f );
                     }
                 }
             }
         }
         else
         {
-            TwilightCardManager cardManager = g.gameObject.GetComponent< TwilightCardManager >();
+            TwilightCardManager cardManager = twilightStruggle.gameObject.GetComponent< TwilightCardManager >();
             // The temporary card is owned by this popup and is destroyed only by ReturnCard.
             // m_ownedCard holds a single card, so Reset should run before another card is created.
             GameObject newCard = cardManager.CreateTemporaryCard( 100 + playedCardNumber );
@@ -422,7 +422,7 @@ public class ActionPopup_SpaceRace : Popup_Base
                 string message;
                 if( success )
                 {
-                    g.m_musicHandler.PlaySoundEffect( SoundEffects.DieRollSuccess );
+                    twilightStruggle.m_musicHandler.PlaySoundEffect( SoundEffects.DieRollSuccess );
                     message = "SUCCESS!";
                     // The marker is drawn at the level before the roll unless this die roll
                     // succeeded. In that case the roller's marker moves to next_level.
@@ -431,7 +431,7 @@ public class ActionPopup_SpaceRace : Popup_Base
                 }
                 else
                 {
-                    g.m_musicHandler.PlaySoundEffect( SoundEffects.DieRollFailure );
+                    twilightStruggle.m_musicHandler.PlaySoundEffect( SoundEffects.DieRollFailure );
                     message = "FAILURE...";
                 }
                 DisplaySingle( rollResult, isUSA, message );
@@ -445,7 +445,7 @@ public class ActionPopup_SpaceRace : Popup_Base
         }
         // When this game parameter bit is set, the alternate track with used-ability markers is
         // shown in place of the standard one.
-        if( 0 != ( g.m_GameWorld.m_GameParameters.additionalCardFlags & 8u ))
+        if( 0 != ( twilightStruggle.m_GameWorld.m_GameParameters.additionalCardFlags & 8u ))
         {
             // managed list for who can use Coup reroll/influence reduction
             if( null != m_StandardTrack ) m_StandardTrack.SetActive( false );

@@ -309,10 +309,10 @@ public class ActionPopup_War : Popup_Base
         m_countryBefore = Country.CreateTemporaryCountry(countryDefIndex);
         if (m_countryBefore != null)
         {
-            Country country_trash = m_countryBefore.GetComponent<Country>();
-            if (country_trash != null)
+            Country country = m_countryBefore.GetComponent<Country>();
+            if (country != null)
             {
-                country_trash.SetInfluence(warCountryData.war_country_before_influence_ussr, warCountryData.war_country_before_influence_usa);
+                country.SetInfluence(warCountryData.war_country_before_influence_ussr, warCountryData.war_country_before_influence_usa);
             }
 
             m_countryBefore.transform.SetParent(m_centerCountryLocator.transform, false);
@@ -320,7 +320,7 @@ public class ActionPopup_War : Popup_Base
         }
 
 
-        TempCountryManager cflags = GameObject.Find("/TempCountryManager").GetComponent<TempCountryManager>();
+        TempCountryManager tcm = GameObject.Find("/TempCountryManager").GetComponent<TempCountryManager>();
         // Flag slots fill in order: the opponent-control country, then country 87 for the civil
         // war modifier, then adjacent controlled countries. Every remaining slot is visited, so
         // flags from an earlier display get hidden.
@@ -331,7 +331,7 @@ public class ActionPopup_War : Popup_Base
             m_AdjacentCountryLocators[locatorIndex].flagImage.gameObject.SetActive(true);
 
             country_name = Country.GetCountryDisplayName(warCountryData.war_country_id);
-            m_AdjacentCountryLocators[locatorIndex].flagImage.sprite = cflags.GetFlag(country_name);
+            m_AdjacentCountryLocators[locatorIndex].flagImage.sprite = tcm.GetFlag(country_name);
             m_AdjacentCountryLocators[locatorIndex].tooltip.m_tooltipText = country_name;
             ++locatorIndex;
         }
@@ -341,7 +341,7 @@ public class ActionPopup_War : Popup_Base
             m_AdjacentCountryLocators[locatorIndex].flagImage.gameObject.SetActive(true);
 
             country_name = Country.GetCountryDisplayName(87);
-            m_AdjacentCountryLocators[locatorIndex].flagImage.sprite = cflags.GetFlag(country_name);
+            m_AdjacentCountryLocators[locatorIndex].flagImage.sprite = tcm.GetFlag(country_name);
             m_AdjacentCountryLocators[locatorIndex].tooltip.m_tooltipText = country_name;
             ++locatorIndex;
         }
@@ -360,7 +360,7 @@ public class ActionPopup_War : Popup_Base
                 m_AdjacentCountryLocators[locatorIndex].flagImage.gameObject.SetActive(true);
 
                 country_name = Country.GetCountryDisplayName(warCountryData.war_adjacent_control[warCountryIndex]);
-                m_AdjacentCountryLocators[locatorIndex].flagImage.sprite = cflags.GetFlag(country_name);
+                m_AdjacentCountryLocators[locatorIndex].flagImage.sprite = tcm.GetFlag(country_name);
                 m_AdjacentCountryLocators[locatorIndex].tooltip.m_tooltipText = country_name;
             }
 
@@ -507,10 +507,10 @@ public class ActionPopup_War : Popup_Base
             m_countryAfter = Country.CreateTemporaryCountry(countryDefIndex);
             if (m_countryAfter != null)
             {
-                Country country_trash = m_countryAfter.GetComponent<Country>();
-                if (country_trash != null)
+                Country country = m_countryAfter.GetComponent<Country>();
+                if (country != null)
                 {
-                    country_trash.SetInfluence(warCountryData.war_country_after_influence_ussr, warCountryData.war_country_after_influence_usa);
+                    country.SetInfluence(warCountryData.war_country_after_influence_ussr, warCountryData.war_country_after_influence_usa);
                 }
 
                 m_countryAfter.transform.SetParent(m_rightCountryResultLocator.transform, false);
@@ -588,10 +588,10 @@ public class ActionPopup_War : Popup_Base
             m_countryAfter = Country.CreateTemporaryCountry(countryDefIndex);
             if (m_countryAfter != null)
             {
-                Country country_trash = m_countryAfter.GetComponent<Country>();
-                if (country_trash != null)
+                Country country = m_countryAfter.GetComponent<Country>();
+                if (country != null)
                 {
-                    country_trash.SetInfluence(warCountryData.war_country_after_influence_ussr, warCountryData.war_country_after_influence_usa);
+                    country.SetInfluence(warCountryData.war_country_after_influence_ussr, warCountryData.war_country_after_influence_usa);
                 }
 
                 m_countryAfter.transform.SetParent(m_rightCountryPreviewLocator.transform, false);

@@ -147,18 +147,18 @@ public class ActionPopup_YesNo : Popup_Base
 		int length = text.Length;
 		if (length > 15)
 		{
-			int num = 15;
-			while (num < length)
+			int index = 15;
+			while (index < length)
 			{
-				if (text[num] == ' ')
+				if (text[index] == ' ')
 				{
-					text = text.Remove(num, 1);
-					text = text.Insert(num, "\n");
-					num += 15;
+					text = text.Remove(index, 1);
+					text = text.Insert(index, "\n");
+					index += 15;
 				}
 				else
 				{
-					num++;
+					index++;
 				}
 			}
 		}
@@ -269,8 +269,8 @@ public class ActionPopup_YesNo : Popup_Base
 	/// </summary>
 	public void UpdateDisplayResult(int cardID, int roll_USSR, int modify_USSR, int roll_USA, int modify_USA)
 	{
-		TwilightStruggle component = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
-		component.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
+		TwilightStruggle twilightStruggle = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
+		twilightStruggle.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
 		this.m_rollButton.SetActive(false);
 		this.m_cancelButton.SetActive(false);
 		this.m_checkButton.SetActive(true);
@@ -351,8 +351,8 @@ public class ActionPopup_YesNo : Popup_Base
 		{
 			this.m_buttonSpacer.SetActive(false);
 		}
-		TwilightStruggle component = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
-		component.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
+		TwilightStruggle twilightStruggle = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
+		twilightStruggle.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
 		this.SetUpCard(cardID);
 		this.m_rightText.text = "OPTIONS";
 		ECard ecard = (ECard)cardID;
@@ -414,7 +414,7 @@ public class ActionPopup_YesNo : Popup_Base
 	/// </summary>
 	public void UpdateDisplayUseAbility(TwilightCardInPlay cardInPlay)
 	{
-		int num = cardInPlay.GetSourceCard().GetCardInstanceID() - 100;
+		int cardID = cardInPlay.GetSourceCard().GetCardInstanceID() - 100;
 		this.m_rollButton.SetActive(false);
 		this.m_cancelButton.SetActive(true);
 		this.m_checkButton.SetActive(false);
@@ -423,9 +423,9 @@ public class ActionPopup_YesNo : Popup_Base
 		{
 			this.m_buttonSpacer.SetActive(false);
 		}
-		TwilightStruggle component = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
-		component.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
-		this.SetUpCard(num);
+		TwilightStruggle twilightStruggle = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
+		twilightStruggle.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
+		this.SetUpCard(cardID);
 		this.m_rightText.text = "OPTIONS";
 		this.SetUseAbilityInterface(cardInPlay);
 		this.m_descText.text = "Use Ability:";
@@ -470,20 +470,20 @@ public class ActionPopup_YesNo : Popup_Base
 	/// </summary>
 	private void SetUpCard(int cardID)
 	{
-		TwilightStruggle component = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
-		bool flag = component.m_GameWorld.GetSuperpowerFromPlayerID(component.GetLocalPlayerIndex()) == EPlayer.US;
+		TwilightStruggle twilightStruggle = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
+		bool isUSA = twilightStruggle.m_GameWorld.GetSuperpowerFromPlayerID(twilightStruggle.GetLocalPlayerIndex()) == EPlayer.US;
 		if (this.m_USSR_Display != null)
 		{
-			this.m_USSR_Display.SetActive(!flag);
+			this.m_USSR_Display.SetActive(!isUSA);
 		}
 		if (this.m_USA_Display != null)
 		{
-			this.m_USA_Display.SetActive(flag);
+			this.m_USA_Display.SetActive(isUSA);
 		}
-		TwilightCardManager component2 = component.gameObject.GetComponent<TwilightCardManager>();
-		this.m_playedCard = component2.CreateTemporaryCard(100 + cardID);
-		TwilightCard component3 = this.m_playedCard.GetComponent<TwilightCard>();
-		component3.MakeFacedown(false);
+		TwilightCardManager cardManager = twilightStruggle.gameObject.GetComponent<TwilightCardManager>();
+		this.m_playedCard = cardManager.CreateTemporaryCard(100 + cardID);
+		TwilightCard card = this.m_playedCard.GetComponent<TwilightCard>();
+		card.MakeFacedown(false);
 		if (this.m_cardLocator != null)
 		{
 			this.m_cardLocator.PlaceAnimateObject(this.m_playedCard.GetComponent<AnimateObject>(), true, false, false);
@@ -492,14 +492,14 @@ public class ActionPopup_YesNo : Popup_Base
 		// The name is upper-cased and stripped of asterisks, and a space is inserted after every
 		// character. At step i the insert position 2i+1 falls just after the i-th original letter,
 		// so "NATO" becomes "N A T O " with a trailing space.
-		string text = TwilightCardDefinitions.GetCardName(component3.DefinitionIndex).ToUpper();
-		string text2 = " ";
+		string text = TwilightCardDefinitions.GetCardName(card.DefinitionIndex).ToUpper();
+		string space = " ";
 		text = text.Replace("*", string.Empty);
 		int length = text.Length;
 		int i = 0;
 		while (i < length)
 		{
-			text = text.Insert(2 * i + 1, text2);
+			text = text.Insert(2 * i + 1, space);
 			i++;
 		}
 		this.m_titleText.text = text;
@@ -513,7 +513,7 @@ public class ActionPopup_YesNo : Popup_Base
 	private void SetChooseEffectInterface()
 	{
 		this.m_diceRollGroup.SetActive(false);
-		int num = 0;
+		int buttonIndex = 0;
 		for (int i = 0; i < GameOptions.m_OptionCount; i++)
 		{
 			ushort selectionHint = GameOptions.m_GameOption[i].selectionHint;
@@ -522,21 +522,21 @@ public class ActionPopup_YesNo : Popup_Base
 			}
 			else
 			{
-				if (num >= this.m_buttonsLarge.Length)
+				if (buttonIndex >= this.m_buttonsLarge.Length)
 				{
 					break;
 				}
 				string optionText = GameOptions.m_GameOption[i].optionText;
-				this.m_buttonsLarge[num].m_base.SetActive(true);
-				this.m_buttonsLarge[num].m_text.text = optionText;
-				this.m_buttonsLarge[num].m_hintIndex = i;
-				this.m_buttonsLarge[num++].m_bUseIndex = true;
+				this.m_buttonsLarge[buttonIndex].m_base.SetActive(true);
+				this.m_buttonsLarge[buttonIndex].m_text.text = optionText;
+				this.m_buttonsLarge[buttonIndex].m_hintIndex = i;
+				this.m_buttonsLarge[buttonIndex++].m_bUseIndex = true;
 			}
 		}
-		while (num < this.m_buttonsLarge.Length)
+		while (buttonIndex < this.m_buttonsLarge.Length)
 		{
-			this.m_buttonsLarge[num].m_base.SetActive(false);
-			num++;
+			this.m_buttonsLarge[buttonIndex].m_base.SetActive(false);
+			buttonIndex++;
 		}
 		for (int j = 0; j < this.m_buttons.Length; j++)
 		{
@@ -552,19 +552,19 @@ public class ActionPopup_YesNo : Popup_Base
 	private void SetTwoButtonInterface(ushort yesHint, string yesString, ushort noHint, string noString)
 	{
 		this.m_diceRollGroup.SetActive(false);
-		int num = 0;
-		this.m_buttonsLarge[num].m_base.SetActive(true);
-		this.m_buttonsLarge[num].m_text.text = yesString;
-		this.m_buttonsLarge[num].m_hint = yesHint;
-		this.m_buttonsLarge[num++].m_bUseIndex = false;
-		this.m_buttonsLarge[num].m_base.SetActive(true);
-		this.m_buttonsLarge[num].m_text.text = noString;
-		this.m_buttonsLarge[num].m_hint = noHint;
-		this.m_buttonsLarge[num++].m_bUseIndex = false;
-		while (num < this.m_buttonsLarge.Length)
+		int buttonIndex = 0;
+		this.m_buttonsLarge[buttonIndex].m_base.SetActive(true);
+		this.m_buttonsLarge[buttonIndex].m_text.text = yesString;
+		this.m_buttonsLarge[buttonIndex].m_hint = yesHint;
+		this.m_buttonsLarge[buttonIndex++].m_bUseIndex = false;
+		this.m_buttonsLarge[buttonIndex].m_base.SetActive(true);
+		this.m_buttonsLarge[buttonIndex].m_text.text = noString;
+		this.m_buttonsLarge[buttonIndex].m_hint = noHint;
+		this.m_buttonsLarge[buttonIndex++].m_bUseIndex = false;
+		while (buttonIndex < this.m_buttonsLarge.Length)
 		{
-			this.m_buttonsLarge[num].m_base.SetActive(false);
-			num++;
+			this.m_buttonsLarge[buttonIndex].m_base.SetActive(false);
+			buttonIndex++;
 		}
 		for (int i = 0; i < this.m_buttons.Length; i++)
 		{
@@ -580,10 +580,10 @@ public class ActionPopup_YesNo : Popup_Base
 	private void SetUseAbilityInterface(TwilightCardInPlay cardInPlay)
 	{
 		this.m_diceRollGroup.SetActive(false);
-		int num = 0;
+		int buttonIndex = 0;
 		for (int i = 0; i < GameOptions.m_OptionCount; i++)
 		{
-			if (num >= this.m_buttonsLarge.Length)
+			if (buttonIndex >= this.m_buttonsLarge.Length)
 			{
 				break;
 			}
@@ -592,16 +592,16 @@ public class ActionPopup_YesNo : Popup_Base
 			if (selectionHint == 41130 && cardInPlay.IsAbilityInstance(selectionID))
 			{
 				string optionText = GameOptions.m_GameOption[i].optionText;
-				this.m_buttonsLarge[num].m_base.SetActive(true);
-				this.m_buttonsLarge[num].m_text.text = optionText;
-				this.m_buttonsLarge[num].m_hintIndex = i;
-				this.m_buttonsLarge[num++].m_bUseIndex = true;
+				this.m_buttonsLarge[buttonIndex].m_base.SetActive(true);
+				this.m_buttonsLarge[buttonIndex].m_text.text = optionText;
+				this.m_buttonsLarge[buttonIndex].m_hintIndex = i;
+				this.m_buttonsLarge[buttonIndex++].m_bUseIndex = true;
 			}
 		}
-		while (num < this.m_buttonsLarge.Length)
+		while (buttonIndex < this.m_buttonsLarge.Length)
 		{
-			this.m_buttonsLarge[num].m_base.SetActive(false);
-			num++;
+			this.m_buttonsLarge[buttonIndex].m_base.SetActive(false);
+			buttonIndex++;
 		}
 		for (int j = 0; j < this.m_buttons.Length; j++)
 		{

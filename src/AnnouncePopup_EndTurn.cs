@@ -77,8 +77,8 @@ public class AnnouncePopup_EndTurn : Popup_Base
 		this.m_announceBase.SetActive(true);
 		base.gameObject.SetActive(true);
 		this.m_bActive = true;
-		TwilightStruggle component = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
-		component.m_musicHandler.PlaySoundEffect(SoundEffects.EndTurn);
+		TwilightStruggle twilightStruggle = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();
+		twilightStruggle.m_musicHandler.PlaySoundEffect(SoundEffects.EndTurn);
 		this.m_animator.SetTrigger("FadeIn");
 		if (this.m_bUseAnimator)
 		{
@@ -181,21 +181,21 @@ public class AnnouncePopup_EndTurn : Popup_Base
 	/// </summary>
 	public void SetEndTurnData(int defcon, int USSROps, int USAOps, int spaceRace)
 	{
-		int num = (USSROps >= defcon) ? 0 : (defcon - USSROps);
-		int num2 = (USAOps >= defcon) ? 0 : (defcon - USAOps);
+		int pointsLostUSSR = (USSROps >= defcon) ? 0 : (defcon - USSROps);
+		int pointsLostUSA = (USAOps >= defcon) ? 0 : (defcon - USAOps);
 		this.m_USA_MilOps.text = USAOps.ToString();
 		this.m_USA_DEFCON.text = defcon.ToString();
-		this.m_USA_PointsLost.text = num2.ToString();
+		this.m_USA_PointsLost.text = pointsLostUSA.ToString();
 		this.m_USASpaceRace.SetActive(spaceRace == 2);
 		this.m_USSR_MilOps.text = USSROps.ToString();
 		this.m_USSR_DEFCON.text = defcon.ToString();
-		this.m_USSR_PointsLost.text = num.ToString();
+		this.m_USSR_PointsLost.text = pointsLostUSSR.ToString();
 		this.m_USSRSpaceRace.SetActive(spaceRace == 1);
 		// Icons are indexed by level - 1, so defcon must be at least 1 and within the sprite
 		// array.
 		this.m_USA_DEFCON_Icon.sprite = this.m_DEFCON_Sprites[defcon - 1];
 		this.m_USSR_DEFCON_Icon.sprite = this.m_DEFCON_Sprites[defcon - 1];
-		this.m_VictoryPoints = num - num2;
+		this.m_VictoryPoints = pointsLostUSSR - pointsLostUSA;
 		if (this.m_CombinedVictoryPoints != null)
 		{
 			this.m_CombinedVictoryPoints.gameObject.SetActive(true);

@@ -234,7 +234,7 @@ public class AnnouncePopup_Round : Popup_Base
 		GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
 		IntPtr iCardArrayPtr = handle.AddrOfPinnedObject();
 		// The returned count, not the buffer size, sets how many records the loop reads.
-		int num_countries = TwilightLib.GetCardsInPlay(iCardArrayPtr, k_maxDataSize);
+		int num_cards = TwilightLib.GetCardsInPlay(iCardArrayPtr, k_maxDataSize);
 		// Byte stride between records, taken from the marshalled size of CardInPlayStatus.
 		int cardSize = Marshal.SizeOf(typeof(GameEvent.CardInPlayStatus)); 
 		
@@ -256,7 +256,7 @@ public class AnnouncePopup_Round : Popup_Base
 
 		bool bAffectedByNORAD = false;
 
-		for (int index = 0; index < num_countries; index++)
+		for (int index = 0; index < num_cards; index++)
 		{
 			// Reads one record at the current pointer; the pointer moves forward by cardSize at
 			// the end of each pass.

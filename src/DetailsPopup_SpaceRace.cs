@@ -138,10 +138,10 @@ public class DetailsPopup_SpaceRace : Popup_Base
             // space.
             bool [] showUSSRAbilityUsed = new bool[m_AlternateSpaceRaceSpaces.Length];
             bool [] showUSAAbilityUsed = new bool[m_AlternateSpaceRaceSpaces.Length];
-            for (int mm = 0; mm < m_AlternateSpaceRaceSpaces.Length; mm++)
+            for (int space = 0; space < m_AlternateSpaceRaceSpaces.Length; space++)
             {
-                showUSSRAbilityUsed[mm] = false;
-                showUSAAbilityUsed[mm] = false;
+                showUSSRAbilityUsed[space] = false;
+                showUSAAbilityUsed[space] = false;
             }
             
             // A used mark goes only to the side strictly ahead, and only at space 4 or 6 when that

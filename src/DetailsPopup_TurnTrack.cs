@@ -223,7 +223,7 @@ public class DetailsPopup_TurnTrack : Popup_Base
         m_USSRAction7.alpha = turnPlayedCardsInfo.action_round_count_ussr < 7 ? m_actionAlpha : 1f;
         m_USSRAction8.alpha = turnPlayedCardsInfo.action_round_count_ussr < 8 ? m_actionAlpha : 1f;
 
-        TwilightCardManager CM = ((Component)m_TS).gameObject.GetComponent<TwilightCardManager>();
+        TwilightCardManager cardManager = ((Component)m_TS).gameObject.GetComponent<TwilightCardManager>();
 
         // A card value of 0 marks an empty slot; each nonzero value becomes a new face-up
         // temporary card, placed on its slot's locator when one exists and stored so ClearCards
@@ -232,7 +232,7 @@ public class DetailsPopup_TurnTrack : Popup_Base
         {
             if (turnPlayedCardsInfo.played_cards_ussr[i] != 0)
             {
-                m_playedCardsUSSR[i] = CM.CreateTemporaryCard((ECard)turnPlayedCardsInfo.played_cards_ussr[i]);
+                m_playedCardsUSSR[i] = cardManager.CreateTemporaryCard((ECard)turnPlayedCardsInfo.played_cards_ussr[i]);
 
                 TwilightCard tempCard = m_playedCardsUSSR[i].GetComponent<TwilightCard>();
                 tempCard.MakeFacedown(false);
@@ -247,7 +247,7 @@ public class DetailsPopup_TurnTrack : Popup_Base
 
             if (turnPlayedCardsInfo.played_cards_usa[i] != 0)
             {
-                m_playedCardsUSA[i] = CM.CreateTemporaryCard((ECard)turnPlayedCardsInfo.played_cards_usa[i]);
+                m_playedCardsUSA[i] = cardManager.CreateTemporaryCard((ECard)turnPlayedCardsInfo.played_cards_usa[i]);
 
                 TwilightCard tempCard = m_playedCardsUSA[i].GetComponent<TwilightCard>();
                 tempCard.MakeFacedown(false);
