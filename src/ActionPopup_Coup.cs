@@ -99,10 +99,10 @@ public class ActionPopup_Coup : Popup_Base
 
 	public override void HandleTutorialFlags(uint tutorialFlags)
 	{
-		// Checks run in this order and later ones override earlier ones: flag 2048 turns Roll back
+		// Checks run in this order and later ones override earlier ones: FORCE_COMMIT turns Roll back
 		// on after the DEFCON flag hid it, and RequestCheck turns Check back on after
 		// CancelLastMove hid it.
-		if ((tutorialFlags & 16u) > 0)
+		if ((tutorialFlags & (uint)ETutorialFlags.BLOCK_ALTERNATIVE) > 0)
 		{
 			if (m_ActionButton_Cancel != null)
 			{
@@ -130,7 +130,7 @@ public class ActionPopup_Coup : Popup_Base
 			}
 		}
 
-		if ((tutorialFlags & 2048u) > 0)
+		if ((tutorialFlags & (uint)ETutorialFlags.FORCE_COMMIT) > 0)
 		{
 			if (m_ActionButton_Roll != null)
 			{

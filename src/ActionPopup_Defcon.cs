@@ -235,7 +235,7 @@ public class ActionPopup_Defcon : Popup_Base
         }
 
         TwilightCardManager card_manager = ts.gameObject.GetComponent<TwilightCardManager>();
-        m_playedCard = card_manager.CreateTemporaryCard(100 + playedCardID);
+        m_playedCard = card_manager.CreateTemporaryCard((int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET + playedCardID);
         TwilightCard twilight_card = m_playedCard.GetComponent<TwilightCard>();
         twilight_card.MakeFacedown(false);
         if (m_cardLocator != null)

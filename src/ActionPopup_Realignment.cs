@@ -122,23 +122,23 @@ public class ActionPopup_Realignment : Popup_Base
 
 	public override void HandleTutorialFlags(uint tutorialFlags)
 	{
-		if ((tutorialFlags & 16u) != 0)
+		if ((tutorialFlags & (uint)ETutorialFlags.BLOCK_ALTERNATIVE) != 0)
 		{
 			if (m_ActionButton_Cancel != null) m_ActionButton_Cancel.SetActive(false);
 		}
-		if ((tutorialFlags & 128u) != 0)
+		if ((tutorialFlags & (uint)ETutorialFlags.BLOCK_COMMIT) != 0)
 		{
 			if (m_ActionButton_Roll != null) m_ActionButton_Roll.SetActive(false);
 
 			if (m_ActionButton_DefconWarning != null) m_ActionButton_DefconWarning.SetActive(false);
 		}
-		if ((tutorialFlags & 32u) != 0)
+		if ((tutorialFlags & (uint)ETutorialFlags.BLOCK_RESULTS) != 0)
 		{
 			if (m_ActionButton_Check != null) m_ActionButton_Check.SetActive(false);
 		}
-		// checked last so it can turn the roll button back on after the 128 bit hid it. Moving it
+		// checked last so it can turn the roll button back on after BLOCK_COMMIT hid it. Moving it
 		// earlier changes the result when both bits are set.
-		if ((tutorialFlags & 2048u) != 0)
+		if ((tutorialFlags & (uint)ETutorialFlags.FORCE_COMMIT) != 0)
 		{
 			if (m_ActionButton_Roll != null) m_ActionButton_Roll.SetActive(true);
 

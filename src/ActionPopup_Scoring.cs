@@ -199,9 +199,9 @@ public class ActionPopup_Scoring : Popup_Base
             if (m_ActionButton_DefconWarning != null)
                 m_ActionButton_DefconWarning.SetActive(bDefconWarning);
             if (m_ActionButton_VictoryUSSR != null)
-                m_ActionButton_VictoryUSSR.SetActive(winner_index == 1);
+                m_ActionButton_VictoryUSSR.SetActive(winner_index == (int)Side.USSR);
             if (m_ActionButton_VictoryUSA != null)
-                m_ActionButton_VictoryUSA.SetActive(winner_index == 2);
+                m_ActionButton_VictoryUSA.SetActive(winner_index == (int)Side.USA);
             if (m_ActionButton_Check != null)
                 m_ActionButton_Check.SetActive(false);
         }
@@ -289,7 +289,7 @@ public class ActionPopup_Scoring : Popup_Base
        
         // In result mode the ID is 0, so Commit selects no option. Otherwise it is the card number
         // offset by 100.
-        m_SelectedScoringCardID = (ushort)(bIsResult ? 0 : sourceCardNumber + 100);
+        m_SelectedScoringCardID = (ushort)(bIsResult ? 0 : sourceCardNumber + (int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET);
         m_ts = ts;
          
         int winner_index = 0;  
@@ -336,7 +336,7 @@ public class ActionPopup_Scoring : Popup_Base
                 // create temporary card 
 
                 TwilightCardManager cardManager = m_ts.gameObject.GetComponent<TwilightCardManager>();                
-                GameObject card = cardManager.CreateTemporaryCard(100 + m_ScoringCardNumber);
+                GameObject card = cardManager.CreateTemporaryCard((int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET + m_ScoringCardNumber);
                 m_ownedCard = card.GetComponent<TwilightCard>();
                 if (m_ownedCard != null)
                 {
@@ -383,7 +383,7 @@ public class ActionPopup_Scoring : Popup_Base
         TwilightCardManager cardManager = m_ts.gameObject.GetComponent<TwilightCardManager>();                
         // This must follow UpdateRegionData, because that call sets m_ScoringCardNumber. The card
         // uses the same +100 offset as m_SelectedScoringCardID.
-        GameObject card = cardManager.CreateTemporaryCard(100 + m_ScoringCardNumber);
+        GameObject card = cardManager.CreateTemporaryCard((int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET + m_ScoringCardNumber);
         m_ownedCard = card.GetComponent<TwilightCard>();
         if (m_ownedCard != null)
         {
@@ -601,12 +601,12 @@ public class ActionPopup_Scoring : Popup_Base
         if (resultVP  <= -20)
         {
             m_winner.SetActive(true);
-            winner_index = 1;
+            winner_index = (int)Side.USSR;
         }
         else if (resultVP >= 20)
         {
             m_winner.SetActive(true);
-            winner_index = 2;
+            winner_index = (int)Side.USA;
         }
         else
         {

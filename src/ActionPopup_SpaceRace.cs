@@ -95,32 +95,32 @@ public class ActionPopup_SpaceRace : Popup_Base
     }
 
     /// <summary>
-    /// The re-enabling checks for 2048 and 512 come after the hiding checks. When both kinds of bit
-    /// are set, Roll or Check ends up visible.
+    /// The re-enabling checks for FORCE_COMMIT and FORCE_RESULTS come after the hiding checks. When
+    /// both kinds of bit are set, Roll or Check ends up visible.
     /// </summary>
     override public void HandleTutorialFlags( uint tutorialFlags )
     {
         // sets which buttons to show based on Tutorial flags
-        if( 0 != (tutorialFlags & 16u) )
+        if( 0 != (tutorialFlags & (uint)ETutorialFlags.BLOCK_ALTERNATIVE) )
         {
             if( null != m_ActionButton_Cancel ) m_ActionButton_Cancel.SetActive( false );
         }
-        if( 0 != (tutorialFlags & 128u ) )
+        if( 0 != (tutorialFlags & (uint)ETutorialFlags.BLOCK_COMMIT ) )
         {
             if( null != m_ActionButton_Roll ) m_ActionButton_Roll.SetActive( false );
             if( null != m_ActionButton_DefconWarning ) m_ActionButton_DefconWarning.SetActive( false );
         }
-        if( 0 != (tutorialFlags & 32u ) )
+        if( 0 != (tutorialFlags & (uint)ETutorialFlags.BLOCK_RESULTS ) )
         {
             if( null != m_ActionButton_Check ) m_ActionButton_Check.SetActive( false );
             if( null != m_ActionButton_DefconWarning ) m_ActionButton_DefconWarning.SetActive( false );
         }
-        if( 0 != (tutorialFlags & 2048u ) )
+        if( 0 != (tutorialFlags & (uint)ETutorialFlags.FORCE_COMMIT ) )
         {
             if( null != m_ActionButton_Roll ) m_ActionButton_Roll.SetActive( true );
             if( null != m_ActionButton_DefconWarning ) m_ActionButton_DefconWarning.SetActive( false );
         }
-        if( 0 != (tutorialFlags & 512u ) )
+        if( 0 != (tutorialFlags & (uint)ETutorialFlags.FORCE_RESULTS ) )
         {
             if( null != m_ActionButton_Check ) m_ActionButton_Check.SetActive( true );
             if( null != m_ActionButton_DefconWarning ) m_ActionButton_DefconWarning.SetActive( false );
@@ -352,7 +352,7 @@ public class ActionPopup_SpaceRace : Popup_Base
             TwilightCardManager cardManager = twilightStruggle.gameObject.GetComponent< TwilightCardManager >();
             // The temporary card is owned by this popup and is destroyed only by ReturnCard.
             // m_ownedCard holds a single card, so Reset should run before another card is created.
-            GameObject newCard = cardManager.CreateTemporaryCard( 100 + playedCardNumber );
+            GameObject newCard = cardManager.CreateTemporaryCard( (int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET + playedCardNumber );
             m_ownedCard = newCard.GetComponent< TwilightCard >();
             if( null != m_ownedCard ) m_ownedCard.MakeFacedown( false );
 

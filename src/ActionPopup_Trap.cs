@@ -274,7 +274,7 @@ public class ActionPopup_Trap : Popup_Base
 
             // The name lookup takes the source id minus 100, while CreateTemporaryCard below takes
             // the raw id; for example, source id 105 names card 5.
-            int card_id = trap.trap_source_id - 100;
+            int card_id = trap.trap_source_id - (int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET;
 
             //Card Name
             string card_name = TwilightCardDefinitions.GetCardName(card_id);

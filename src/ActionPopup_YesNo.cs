@@ -414,7 +414,7 @@ public class ActionPopup_YesNo : Popup_Base
 	/// </summary>
 	public void UpdateDisplayUseAbility(TwilightCardInPlay cardInPlay)
 	{
-		int cardID = cardInPlay.GetSourceCard().GetCardInstanceID() - 100;
+		int cardID = cardInPlay.GetSourceCard().GetCardInstanceID() - (int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET;
 		this.m_rollButton.SetActive(false);
 		this.m_cancelButton.SetActive(true);
 		this.m_checkButton.SetActive(false);
@@ -481,7 +481,7 @@ public class ActionPopup_YesNo : Popup_Base
 			this.m_USA_Display.SetActive(isUSA);
 		}
 		TwilightCardManager cardManager = twilightStruggle.gameObject.GetComponent<TwilightCardManager>();
-		this.m_playedCard = cardManager.CreateTemporaryCard(100 + cardID);
+		this.m_playedCard = cardManager.CreateTemporaryCard((int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET + cardID);
 		TwilightCard card = this.m_playedCard.GetComponent<TwilightCard>();
 		card.MakeFacedown(false);
 		if (this.m_cardLocator != null)

@@ -186,11 +186,11 @@ public class AnnouncePopup_EndTurn : Popup_Base
 		this.m_USA_MilOps.text = USAOps.ToString();
 		this.m_USA_DEFCON.text = defcon.ToString();
 		this.m_USA_PointsLost.text = pointsLostUSA.ToString();
-		this.m_USASpaceRace.SetActive(spaceRace == 2);
+		this.m_USASpaceRace.SetActive(spaceRace == (int)Side.USA);
 		this.m_USSR_MilOps.text = USSROps.ToString();
 		this.m_USSR_DEFCON.text = defcon.ToString();
 		this.m_USSR_PointsLost.text = pointsLostUSSR.ToString();
-		this.m_USSRSpaceRace.SetActive(spaceRace == 1);
+		this.m_USSRSpaceRace.SetActive(spaceRace == (int)Side.USSR);
 		// Icons are indexed by level - 1, so defcon must be at least 1 and within the sprite
 		// array.
 		this.m_USA_DEFCON_Icon.sprite = this.m_DEFCON_Sprites[defcon - 1];

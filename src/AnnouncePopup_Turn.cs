@@ -166,11 +166,11 @@ public class AnnouncePopup_Turn : Popup_Base
 		// A playerHasExtraRound value of 2 adds a round for the USA, 1 adds one for the USSR, and
 		// any other value adds none. For example, on turn 5 with value 1 the USSR shows 8 Action
 		// Rounds and the USA shows 7.
-		m_USAActionRounds.text = (playerHasExtraRound == 2? tabletopActionRounds +1:tabletopActionRounds).ToString() + " Action Rounds";
-		m_USSRActionRounds.text = (playerHasExtraRound == 1? tabletopActionRounds +1:tabletopActionRounds).ToString() + " Action Rounds";
+		m_USAActionRounds.text = (playerHasExtraRound == (int)Side.USA? tabletopActionRounds +1:tabletopActionRounds).ToString() + " Action Rounds";
+		m_USSRActionRounds.text = (playerHasExtraRound == (int)Side.USSR? tabletopActionRounds +1:tabletopActionRounds).ToString() + " Action Rounds";
 
-		m_USASpaceRaceExtraAction.SetActive(playerHasExtraRound == 2);
-		m_USSRSpaceRaceExtraAction.SetActive(playerHasExtraRound == 1);
+		m_USASpaceRaceExtraAction.SetActive(playerHasExtraRound == (int)Side.USA);
+		m_USSRSpaceRaceExtraAction.SetActive(playerHasExtraRound == (int)Side.USSR);
 	}
 
 }

@@ -44,11 +44,11 @@ public class Country_SuperpowerHighlight : MonoBehaviour {
 
         // Phasing player 2 lights the USA copy and 1 lights the other copy; any other value
         // switches both off.
-        if (m_bIsUSA && gameWorld.m_PhasingPlayer == 2)
+        if (m_bIsUSA && gameWorld.m_PhasingPlayer == (int)Side.USA)
         {
 			SetIsActivePlayer(true);
         }
-		else if (! m_bIsUSA && gameWorld.m_PhasingPlayer == 1)
+		else if (! m_bIsUSA && gameWorld.m_PhasingPlayer == (int)Side.USSR)
         {
 			SetIsActivePlayer(true);
         }

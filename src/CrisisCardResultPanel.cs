@@ -180,7 +180,7 @@ public class CrisisCardResultPanel : MonoBehaviour
 
         // The card object's instance ID is the crisis card number plus 100, so card 143 is fetched
         // as 243.
-        GameObject crisisCard = cardManager.GetCardFromInstanceID(crisisCardResultDisplay.m_CrisisCardNumber + 100, false);
+        GameObject crisisCard = cardManager.GetCardFromInstanceID(crisisCardResultDisplay.m_CrisisCardNumber + (int)CardDefinitions.ECardOffset.CARD_DEFINE_ECARD_OFFSET, false);
         if (crisisCard == null || crisisCard.activeInHierarchy)
         {
             return; // Card object not found, also no need to show it again if it's already on the screen.
