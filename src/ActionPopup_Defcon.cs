@@ -224,7 +224,7 @@ public class ActionPopup_Defcon : Popup_Base
 
         ts.m_musicHandler.PlaySoundEffect( SoundEffects.OpenTray );
 
-        m_bDisplayingResult = result == -1 ? false : true;
+        m_bDisplayingResult = result != -1;
         m_selectedIndex = -1;
 
         ShowPopupButtons( m_bDisplayingResult );

@@ -305,7 +305,7 @@ public class ActionPopup_Realignment : Popup_Base
 		int pendingDefcon = TwilightLib.GetPendingDefconLevel(currentPlayerID);
 		// die results of 0 mean not rolled yet. The popup is in result state only when both dice
 		// are non-zero.
-		ShowPopupButtons(((state.realign_die_result_ussr != 0 && state.realign_die_result_usa != 0) ? true : false), (pendingDefcon <= 1));
+		ShowPopupButtons((state.realign_die_result_ussr != 0 && state.realign_die_result_usa != 0), (pendingDefcon <= 1));
 
 		// play a sound unless the local player's own realignment has already been rolled
 		if (state.realign_die_result_ussr == 0 || state.realign_die_result_usa == 0 || ts.m_GameWorld.GetSuperpowerFromPlayerID(state.realign_player_index) != GameWorld.m_LocalPlayerSuperpower)
@@ -478,7 +478,7 @@ public class ActionPopup_Realignment : Popup_Base
 
 				Country countryComp = m_countryAfter.GetComponent<Country>();
 
-				int amt = (int)Mathf.Abs(finalresult);
+				int amt = Mathf.Abs(finalresult);
 				if (bUSAwins)
 				{
 					if (countryComp != null)
@@ -550,7 +550,7 @@ public class ActionPopup_Realignment : Popup_Base
 					// a margin of 4 against 2 influence shows a loss of 2.
 					if (diff > state.realign_country_before_influence_ussr)
 					{
-						diff = (int)state.realign_country_before_influence_ussr;
+						diff = state.realign_country_before_influence_ussr;
 					}
 					bDisplayUSA = false;
 				}
@@ -560,7 +560,7 @@ public class ActionPopup_Realignment : Popup_Base
 					diff = final2 - final1;
 					if (diff > state.realign_country_before_influence_usa)
 					{
-						diff = (int)state.realign_country_before_influence_usa;
+						diff = state.realign_country_before_influence_usa;
 					}
 					bDisplayUSA = true;
 				}

@@ -230,7 +230,7 @@ public class ActionPopup_Trap : Popup_Base
     {
         // A roll of 0 means there is no result yet, so the popup is a preview and Check stays
         // hidden.
-        ShowPopupButtons(rollResult != 0 ? true : false);
+        ShowPopupButtons(rollResult != 0);
         m_bShowingSkipDisplay = false;
         m_bShowingSkipButton = false;
         TwilightStruggle ts = GameObject.Find("/TwilightStruggle").GetComponent<TwilightStruggle>();

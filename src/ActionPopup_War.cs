@@ -271,7 +271,7 @@ public class ActionPopup_War : Popup_Base
         int nextTurnDEFCON = TwilightLib.GetPendingDefconLevel(currentPlayerIndex);
         // A nonzero die result switches to result mode. The warning shows when the pending DEFCON
         // level is 1 or lower.
-        ShowPopupButtons(warCountryData.war_die_result != 0 ? true : false, (nextTurnDEFCON <= 1));
+        ShowPopupButtons(warCountryData.war_die_result != 0, (nextTurnDEFCON <= 1));
         
 
         string country_name = Country.GetCountryDisplayName(countryDefIndex);

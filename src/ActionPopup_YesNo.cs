@@ -175,13 +175,13 @@ public class ActionPopup_YesNo : Popup_Base
 		// the sprite array.
 		if (dieResultUS > 0 && dieResultUS < 7)
 		{
-			Image component = this.m_blueDie.GetComponent<Image>();
-			component.sprite = this.m_dieSprites[dieResultUS - 1];
+			Image imageBlue = this.m_blueDie.GetComponent<Image>();
+			imageBlue.sprite = this.m_dieSprites[dieResultUS - 1];
 		}
 		if (dieResultUSSR > 0 && dieResultUSSR < 7)
 		{
-			Image component2 = this.m_redDie.GetComponent<Image>();
-			component2.sprite = this.m_dieSprites[dieResultUSSR - 1];
+			Image imageRed = this.m_redDie.GetComponent<Image>();
+			imageRed.sprite = this.m_dieSprites[dieResultUSSR - 1];
 		}
 		// An empty message hides the message line; message must not be null, because its Length is
 		// read.
@@ -294,8 +294,7 @@ public class ActionPopup_YesNo : Popup_Base
 		this.m_rightDieModifier.text = ((modify_USSR < 0) ? string.Empty : "+") + modify_USSR;
 		this.m_leftDieFinal.text = (roll_USA + modify_USA).ToString();
 		this.m_rightDieFinal.text = (roll_USSR + modify_USSR).ToString();
-		ECard ecard = (ECard)cardID;
-		switch (ecard)
+		switch ((ECard)cardID)
 		{
 		case ECard.OLYMPICGAMES:
 			// The higher modified total wins and equal totals tie: USSR 4+1=5 against USA 3+2=5 is
@@ -355,8 +354,7 @@ public class ActionPopup_YesNo : Popup_Base
 		twilightStruggle.m_musicHandler.PlaySoundEffect(SoundEffects.OpenTray);
 		this.SetUpCard(cardID);
 		this.m_rightText.text = "OPTIONS";
-		ECard ecard = (ECard)cardID;
-		switch (ecard)
+		switch ((ECard)cardID)
 		{
 		case ECard.OLYMPICGAMES:
 			this.SetTwoButtonInterface(41200, "Participate", 41201, "Boycott");
@@ -517,10 +515,7 @@ public class ActionPopup_YesNo : Popup_Base
 		for (int i = 0; i < GameOptions.m_OptionCount; i++)
 		{
 			ushort selectionHint = GameOptions.m_GameOption[i].selectionHint;
-			if (selectionHint != 41120)
-			{
-			}
-			else
+			if (selectionHint == 41120)
 			{
 				if (buttonIndex >= this.m_buttonsLarge.Length)
 				{

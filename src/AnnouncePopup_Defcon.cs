@@ -95,7 +95,6 @@ public class AnnouncePopup_Defcon : Popup_Base
 	{
 		yield return new WaitForSeconds(this.m_PauseTime);
 		this.m_animator.SetTrigger("FadeOut");
-		yield break;
 	}
 
 	public override void OnActionButtonGeneric()

@@ -145,7 +145,6 @@ public class AnnouncePopup_EndTurn : Popup_Base
 		yield return new WaitForSeconds(this.m_PauseTime);
 		this.StartAnimationVictoryPoints();
 		this.m_animator.SetTrigger("FadeOut");
-		yield break;
 	}
 
 	/// <summary>

@@ -93,7 +93,6 @@ public class AnnouncePopup_Reshuffle : Popup_Base
 	{
 		yield return new WaitForSeconds(this.m_PauseTime);
 		this.m_animator.SetTrigger("FadeOut");
-		yield break;
 	}
 
 	public override void OnActionButtonGeneric()

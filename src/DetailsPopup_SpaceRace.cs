@@ -115,13 +115,13 @@ public class DetailsPopup_SpaceRace : Popup_Base
         // 3.
         if (bIsUSA)
         {
-            usaLevel = (int)spaceData.space_race_current_level;
-            ussrLevel = (int)spaceData.space_race_opponent_level;
+            usaLevel = spaceData.space_race_current_level;
+            ussrLevel = spaceData.space_race_opponent_level;
         }
         else
         {
-            ussrLevel = (int)spaceData.space_race_current_level;
-            usaLevel = (int)spaceData.space_race_opponent_level;
+            ussrLevel = spaceData.space_race_current_level;
+            usaLevel = spaceData.space_race_opponent_level;
         }
 
         // When additionalCardFlags has the 8 bit set, the alternate track is shown instead of the

@@ -223,7 +223,7 @@ public class DetailsPopup_TurnTrack : Popup_Base
         m_USSRAction7.alpha = turnPlayedCardsInfo.action_round_count_ussr < 7 ? m_actionAlpha : 1f;
         m_USSRAction8.alpha = turnPlayedCardsInfo.action_round_count_ussr < 8 ? m_actionAlpha : 1f;
 
-        TwilightCardManager cardManager = ((Component)m_TS).gameObject.GetComponent<TwilightCardManager>();
+        TwilightCardManager cardManager = m_TS.gameObject.GetComponent<TwilightCardManager>();
 
         // A card value of 0 marks an empty slot; each nonzero value becomes a new face-up
         // temporary card, placed on its slot's locator when one exists and stored so ClearCards
