@@ -231,8 +231,8 @@ public class ActionPopup_Bidding : Popup_Base
         // The native call fills a 256-byte buffer pinned so its address stays fixed; the struct is
         // copied out, and the handle is freed after the name checks.
         byte[] array = new byte[256];
-        GCHandle h = GCHandle.Alloc(array, GCHandleType.Pinned);
-        System.IntPtr pArray = h.AddrOfPinnedObject();
+        GCHandle handle = GCHandle.Alloc(array, GCHandleType.Pinned);
+        System.IntPtr pArray = handle.AddrOfPinnedObject();
         TwilightLib.GetGamePlayerInfo(TwilightLib.GetLocalPlayerIndex(), pArray, 256);
         localPlayerInfo = (GamePlayerInfo)Marshal.PtrToStructure(pArray, typeof(GamePlayerInfo));
 
@@ -266,7 +266,7 @@ public class ActionPopup_Bidding : Popup_Base
             Debug.LogError("No match to local player index:" + TwilightLib.GetLocalPlayerIndex());
             Debug.LogError("Player 0: " + TS.m_GameWorld.m_PlayerID[0] + ", Player 1 ID: " + TS.m_GameWorld.m_PlayerID[1]);
         }
-        h.Free();
+        handle.Free();
 
         // Load who was the winner and loser
         m_winnerName.text = (player1Bid > player2Bid) ? player1Name : player2Name;
